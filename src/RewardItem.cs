@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum BonusItemType
+{
+	gold,
+	crystal,
+	missle,
+	shield,
+	support,
+	aircraft,
+	cardYeallow, cardRed, cardEvil, cardStarfall
+}
+
+public class RewardItem : MonoBehaviour {
+	public Image icon;
+	public Text num;
+
+	public Sprite goldIcon;
+	public Sprite crystalIcon;
+	public Sprite missleIcon;
+	public Sprite shieldIcon;
+	public Sprite supportIcon;
+	public Sprite aircraftIcon;
+	public Sprite cardYeallowIcon;
+	public Sprite cardRedIcon;
+	public Sprite cardEvilIcon;
+	public Sprite cardStarfallIcon;
+
+	/// <summary>
+	/// Every BonusItemType has a sprite case. A new enum value would keep the previous sprite.
+	/// </summary>
+	public void SetInfo(BonusItemType type, int count)
+	{
+		switch (type) {
+		case BonusItemType.gold:
+			icon.sprite = goldIcon;
+			break;
+		case BonusItemType.crystal:
+			icon.sprite = crystalIcon;
+			break;
+		case BonusItemType.missle:
+			icon.sprite = missleIcon;
+			break;
+		case BonusItemType.shield:
+			icon.sprite = shieldIcon;
+			break;
+		case BonusItemType.support:
+			icon.sprite = supportIcon;
+			break;
+		case BonusItemType.aircraft:
+			icon.sprite = aircraftIcon;
+			break;
+		case BonusItemType.cardYeallow:
+			icon.sprite = cardYeallowIcon;
+			break;
+		case BonusItemType.cardRed:
+			icon.sprite = cardRedIcon;
+			break;
+		case BonusItemType.cardEvil:
+			icon.sprite = cardEvilIcon;
+			break;
+		case BonusItemType.cardStarfall:
+			icon.sprite = cardStarfallIcon;
+			break;
+		}
+		// Aircraft shows a fixed label instead of a number, so count is ignored for it.
+		if (type == BonusItemType.aircraft) {
+			num.text = "术士";
+		} else {
+			
+			num.text = count.ToString ();
+		}
+	}
+}
