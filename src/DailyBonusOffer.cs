@@ -184,7 +184,7 @@ public class DailyBonusOffer : MonoBehaviour {
 	//--------------------------------------------------------
 	private void LoadDailyBonusData()
 	{
-		
+		Newtonsoft.Json.JsonConvert.PopulateObject(Resources.Load<TextAsset>("DailyOffer").text, this);
 	}
 	//--------------------------------------------------------
 	public void ShowConfirmDialog()

@@ -1,0 +1,11 @@
+public class LoginReModel
+{
+    public string username;
+    public string displayname;
+    public int money;
+    public int win;
+    public int lose;
+    public int lelvel;
+    public int crystal;
+    public int coin;
+}

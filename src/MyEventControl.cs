@@ -1,0 +1,7 @@
+public static class MyEventControl
+{
+    public static bool show(FIREventItem item)
+    {
+        return false;
+    }
+}

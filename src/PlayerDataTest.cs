@@ -1,0 +1,5 @@
+public class PlayerDataTest
+{
+    public int gold;
+    public int crystal;
+}

@@ -1,0 +1,6 @@
+public enum RewardedAdsType
+{
+    GOLD,
+    CRYSTAL,
+    ENERGY
+}

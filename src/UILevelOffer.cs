@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UILevelOffer : MonoBehaviour
+{
+    public GameObject panelLeveOffer;
+
+    public void CloseOffer()
+    {
+        panelLeveOffer.SetActive(false);
+    }
+}
