@@ -15,6 +15,7 @@ public static class Scenes
 {
     public const float FrameTime = 0.05f;
     static GameObject persistent;
+    static Dictionary<GameObject, (bool, string)> built;
 
     // Array and list fields with their length in the scene; any other array is left empty.
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
@@ -36,12 +37,14 @@ public static class Scenes
     };
 
     public static string Current { get; private set; }
+    static int loads;
 
     public static void Load(string scene)
     {
         EngineHost.PendingScene = null;
         EngineHost.UnloadScene();
         Current = scene;
+        loads++;
         if (persistent == null) BuildPersistent();
         var root = new GameObject(scene);
         root.SetActive(false);
@@ -52,6 +55,7 @@ public static class Scenes
             case "Loading": Make<LoadingScreen>(root, true); break;
             default: Debug.Log("scene " + scene + " loaded (it holds no script of this project)"); break;
         }
+        built = EngineHost.Objects.ToDictionary(o => o, o => (o.activeSelf, (string)null));
         root.SetActive(true);
     }
 
@@ -225,16 +229,16 @@ public static class Scenes
     {
         var output = new StringBuilder();
         var before = Snapshot();
-        string scene = Current;
+        int loadsBefore = loads;
         var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return "";
         string arg = words.Length > 1 ? words[1] : "";
-        bool loaded = false;
+
         EngineHost.Invoke(() =>
         {
             switch (words[0])
             {
-                case "load": Load(arg); before = Snapshot(); loaded = true; break;
+                case "load": Load(arg); break;
                 case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return null;
                 case "tap": Tap(arg, output); break;
                 case "call": Call(arg, output); break;
@@ -247,15 +251,21 @@ public static class Scenes
             Wait(FrameTime);
             return null;
         });
-        if (Current != scene) output.AppendLine("scene: " + Current);
+        bool loaded = loads != loadsBefore;
+        if (loaded)
+        {
+            output.AppendLine("scene: " + Current);
+            before = built;
+        }
+        Func<GameObject, bool> shownNow = o => loaded ? o.activeSelf : o.activeInHierarchy;
         foreach (var pair in Snapshot())
         {
-            before.TryGetValue(pair.Key, out var old);
+            bool known = before.TryGetValue(pair.Key, out var old), now = shownNow(pair.Key);
             var parent = pair.Key.transform.parent?.gameObject;
-            bool parentChanged = parent != null && before.TryGetValue(parent, out var p) && p.Item1 != parent.activeInHierarchy;
-            if (before.ContainsKey(pair.Key) && old.Item1 != pair.Value.Item1 && !parentChanged)
-                output.AppendLine((pair.Value.Item1 ? "on:  " : "off: ") + PathOf(pair.Key));
-            if (!string.IsNullOrEmpty(pair.Value.Item2) && (old.Item2 != pair.Value.Item2 || loaded) && (pair.Value.Item1 || before.ContainsKey(pair.Key)))
+            bool parentChanged = parent != null && before.TryGetValue(parent, out var p) && p.Item1 != shownNow(parent);
+            if (known && old.Item1 != now && !parentChanged)
+                output.AppendLine((now ? "on:  " : "off: ") + PathOf(pair.Key));
+            if (!string.IsNullOrEmpty(pair.Value.Item2) && pair.Value.Item1 && (old.Item2 != pair.Value.Item2 || loaded))
                 output.AppendLine("text " + PathOf(pair.Key) + ": " + pair.Value.Item2);
         }
         foreach (var log in EngineHost.Logs) output.AppendLine("log: " + log);
