@@ -15,7 +15,7 @@ public static class Scenes
 {
     public const float FrameTime = 0.05f;
     static GameObject persistent;
-    static Dictionary<GameObject, (bool, string)> built;
+    static Dictionary<GameObject, (bool, bool, string)> built;
 
     // Array and list fields with their length in the scene; any other array is left empty.
     static readonly Dictionary<string, int> sizes = new Dictionary<string, int>
@@ -55,7 +55,7 @@ public static class Scenes
             case "Loading": Make<LoadingScreen>(root, true); break;
             default: Debug.Log("scene " + scene + " loaded (it holds no script of this project)"); break;
         }
-        built = EngineHost.Objects.ToDictionary(o => o, o => (o.activeSelf, (string)null));
+        built = EngineHost.Objects.ToDictionary(o => o, o => (o.activeSelf, o.activeSelf, (string)null));
         root.SetActive(true);
     }
 
@@ -213,9 +213,9 @@ public static class Scenes
         }
     }
 
-    static Dictionary<GameObject, (bool, string)> Snapshot()
+    static Dictionary<GameObject, (bool, bool, string)> Snapshot()
     {
-        return EngineHost.Objects.ToDictionary(o => o, o => (o.activeInHierarchy, o.GetComponent<Text>()?.text));
+        return EngineHost.Objects.ToDictionary(o => o, o => (o.activeInHierarchy, o.activeSelf, o.GetComponent<Text>()?.text));
     }
 
     static string PathOf(GameObject o)
@@ -263,10 +263,10 @@ public static class Scenes
             bool known = before.TryGetValue(pair.Key, out var old), now = shownNow(pair.Key);
             var parent = pair.Key.transform.parent?.gameObject;
             bool parentChanged = parent != null && before.TryGetValue(parent, out var p) && p.Item1 != shownNow(parent);
-            if (known && old.Item1 != now && !parentChanged)
+            if (known && old.Item1 != now && (!parentChanged || old.Item2 != pair.Key.activeSelf))
                 output.AppendLine((now ? "on:  " : "off: ") + PathOf(pair.Key));
-            if (!string.IsNullOrEmpty(pair.Value.Item2) && pair.Value.Item1 && (old.Item2 != pair.Value.Item2 || loaded))
-                output.AppendLine("text " + PathOf(pair.Key) + ": " + pair.Value.Item2);
+            if (!string.IsNullOrEmpty(pair.Value.Item3) && pair.Value.Item1 && (old.Item3 != pair.Value.Item3 || loaded))
+                output.AppendLine("text " + PathOf(pair.Key) + ": " + pair.Value.Item3);
         }
         foreach (var log in EngineHost.Logs) output.AppendLine("log: " + log);
         EngineHost.Logs.Clear();
@@ -285,10 +285,13 @@ public static class Scenes
     {
         var parts = arg.Split(' ');
         int dot = parts[0].LastIndexOf('.');
-        var target = Target(parts[0].Substring(0, dot), out var type);
+        var path = parts[0].Substring(0, dot);
+        Type type = null;
+        var target = path.Contains('.') ? Resolve(path) : Target(path, out type);
+        type = type ?? target.GetType();
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .First(m => m.Name == parts[0].Substring(dot + 1) && m.GetParameters().Length == parts.Length - 1);
-        var result = method.Invoke(target, parts.Skip(1).Select(a => (object)int.Parse(a)).ToArray());
+        var result = method.Invoke(target, method.GetParameters().Select((p, i) => Convert.ChangeType(int.Parse(parts[i + 1]), p.ParameterType)).ToArray());
         if (result is IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
         else if (method.ReturnType != typeof(void)) output.AppendLine(parts[0] + " returned " + result);
     }
@@ -349,6 +352,7 @@ public static class Scenes
             : field.FieldType == typeof(float) ? float.Parse(parts[1], CultureInfo.InvariantCulture)
             : field.FieldType == typeof(bool) ? bool.Parse(parts[1])
             : field.FieldType == typeof(int) ? int.Parse(parts[1])
+            : field.FieldType == typeof(Vector2) ? new Vector2(float.Parse(parts[1].Split(',')[0], CultureInfo.InvariantCulture), float.Parse(parts[1].Split(',')[1], CultureInfo.InvariantCulture))
             : field.FieldType.GetMethod("op_Implicit", new[] { typeof(int) }).Invoke(null, new object[] { int.Parse(parts[1]) });
         field.SetValue(owner, value);
     }
