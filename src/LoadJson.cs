@@ -68,11 +68,6 @@ public class LoadJson : MonoBehaviour
 
     private void Awake()
     {
-        if (instance != null)
-        {
-            Destroy(gameObject);
-            return;
-        }
         instance = this;
         DontDestroyOnLoad(gameObject);
         boxData = Read<BoxData>("BoxData");

@@ -20,11 +20,6 @@ public class LoadJsonAchievement : MonoBehaviour
 
     private void Awake()
     {
-        if (instance != null)
-        {
-            Destroy(gameObject);
-            return;
-        }
         instance = this;
         DontDestroyOnLoad(gameObject);
         archiement = LoadJson.Read<ArchievementList>("Achievement");

@@ -27,11 +27,6 @@ public class LoadJsonUpgrade : MonoBehaviour
 
     private void Awake()
     {
-        if (instance != null)
-        {
-            Destroy(gameObject);
-            return;
-        }
         instance = this;
         DontDestroyOnLoad(gameObject);
         data = LoadJson.Read<PlaneData>("PlaneData");
