@@ -125,8 +125,9 @@ public static class Scenes
         menu.listCrystal.AddComponent<Animator>();
         menu.NamePlane.AddComponent<Text>();
         foreach (var ship in menu.mainSpaceShip.Concat(menu.spSpaceShip1).Concat(menu.spSpaceShip2)) ship.AddComponent<Spine.Unity.SkeletonAnimator>();
-        var points = Make<FindAllPoint>(root, true);
-        Wire(points);
+        var points = Wire(Make<FindAllPoint>(root, true));
+        string[] stepNames = { "Level1_1", "First_1", "Level3_1", "Level4_1", "Box_1" };
+        for (int i = 0; i < stepNames.Length; i++) points.allPointLst[i].gameObject.name = stepNames[i];
         uiTutorial.panelDark.SetActive(false);
     }
 
