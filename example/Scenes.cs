@@ -117,8 +117,9 @@ public static class Scenes
         menu.popupRecommend = Child(root, "popupRecommend", false);
         Wire(menu);
         var banner = menu.popupRecommend.AddComponent<BannerShow>();
-        Wire(banner);
         banner.btnBuyEnegry = menu.btnEnegry;
+        banner.enableBtn = menu.enableBtnEnegry;
+        banner.disBtn = menu.disableBtnEnegry;
         menu.unlockgems_f.gameObject.AddComponent<Image>();
         Child(menu.unlockgems_f.gameObject, "price", true).AddComponent<Text>();
         menu.listGold.AddComponent<Animator>();
