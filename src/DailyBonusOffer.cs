@@ -124,6 +124,7 @@ public class DailyBonusOffer : MonoBehaviour {
 			}
 			 					
 			PlayerPrefs.SetInt("TimeSHowDaily", dayShow);
+			Constants.isRandomPackDailyOffer = false;
 
 		} else{
 			// Without rotation the stored state is shown again and the day counter stays as it is.

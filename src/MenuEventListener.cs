@@ -1045,6 +1045,7 @@ public class MenuEventListener : MonoBehaviour
             Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
             Constants.AddCrystal(-(int)LoadJsonUpgrade.instance.cost_gems[(int)Constants.currentPlane - 1]);
             Constants.SaveCrystal();
+            UpdateText();
             CheckActive();
             DialogSocial.instance.ShowDialog("成功解锁航天器！");
             if (panelUpgradeRank.activeInHierarchy)

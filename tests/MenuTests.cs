@@ -124,7 +124,7 @@ public class MenuTests : Base
         Constants.currentPlane = 2;
         R("load Menu");
         Assert.Contains("成功解锁航天器！", R("tap MenuEventListener.unlockgems_f"));
-        Assert.Equal((1, 50), (Constants.GetLockPlane(1), Constants.GetCrystal()));
+        Assert.Equal((1, 50, "50"), (Constants.GetLockPlane(1), Constants.GetCrystal(), M.txtCrystal.text));
         R("call ScrollSnapRect.NextScreen");
         Assert.Contains("没有足够的水晶解锁！", R("tap MenuEventListener.unlockgems_f"));
         Assert.Equal((0, 50), (Constants.GetLockPlane(2), Constants.GetCrystal()));

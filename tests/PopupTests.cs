@@ -154,7 +154,6 @@ public class PopupTests : Base
             Constants.isRandomPackDailyOffer = true;
             packs.Add(ShownPack());
             days.Add(P("TimeSHowDaily"));
-            Constants.isRandomPackDailyOffer = false;
             if (unlockAll == 0 || days.Last() != 0) Assert.Equal(packs.Last(), ShownPack());
         }
         Assert.Equal(new[] { 1, 2, 3 }, packs.Take(3).OrderBy(p => p));
