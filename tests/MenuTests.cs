@@ -279,7 +279,7 @@ public class MenuTests : Base
     }
 
     [Fact]
-    public void QuitPanel()
+    public void QuitPanelAndDestroyObjectHidesFx()
     {
         Menu();
         M.quitPanel.SetActive(true);
