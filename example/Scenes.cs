@@ -33,7 +33,7 @@ public static class Scenes
     static readonly HashSet<string> shown = new HashSet<string>
     {
         "showCanvas", "LastCanvas", "canvasTop", "NamePlane", "cardRequire", "btnBox", "listGold", "listCrystal",
-        "posMainSelected", "mainSpaceShip", "spSpaceShip1", "spSpaceShip2", "unlockgems", "buyBtn", "lockPlane",
+        "posMainSelected", "mainSpaceShip", "spSpaceShip1", "spSpaceShip2", "unlockgems", "buyBtn", "lockPlane", "rewardItem",
     };
 
     public static string Current { get; private set; }
@@ -67,6 +67,8 @@ public static class Scenes
         Root<LoadJsonQuest>();
         Root<SceneFading>();
         Wire(Root<DialogSocial>());
+        var notice = Wire(Root<DialogNoticeControl>());
+        foreach (var button in new[] { notice.btnGameAccount, notice.btnOnlineAccount }) button.transform.SetParent(notice.popup.transform);
         persistent = new GameObject("Persistent");
         persistent.SetActive(false);
         Object.DontDestroyOnLoad(persistent);

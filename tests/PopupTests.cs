@@ -127,8 +127,7 @@ public class PopupTests : Base
     [Fact]
     public void DailyBonusClaim()
     {
-        Menu("Tutorialfordailyonus", 1, "loginDayInRow", 1);
-        Assert.Equal("5", M.dailyRewardPanel.GetComponent<DailyBonus>().rewardItem.num.text);
+        Assert.Contains("text rewardItem/num: 5", Menu("Tutorialfordailyonus", 1, "loginDayInRow", 1));
         R("call DailyBonus.ClaimBonus");
         Assert.Equal((5, "5", 1, 2), (Constants.GetCrystal(), M.txtCrystal.text, P("isGetBonusToday"), P("loginDayInRow")));
         Assert.False(On(M.dailyRewardPanel));

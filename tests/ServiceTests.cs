@@ -93,7 +93,9 @@ public class ServiceTests : Base
             player.userid = "";
             player.islogin = 0;
             Menu();
-            Assert.Contains("登录失败", R("call MenuEventListener.onClickOnline"));
+            R("call MenuEventListener.onClickOnline");
+            Assert.True(On(DialogNoticeControl.instance.popup));
+            Assert.Contains("登录失败", R("tap DialogNoticeControl.btnGameAccount"));
             Assert.Equal("Menu", Scenes.Current);
             string dir = AppContext.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
@@ -103,8 +105,10 @@ public class ServiceTests : Base
             server.OutputDataReceived += (_, e) => { lock (requests) requests.AppendLine(e.Data); };
             server.BeginOutputReadLine();
             for (int i = 0; i < 150 && !ServerAnswers(); i++) Thread.Sleep(100);
+            player.userid = "";
             R("call MenuEventListener.onClickOnline");
-            Assert.Equal(("Online", 1, "tester"), (Scenes.Current, player.islogin, player.userid));
+            R("tap DialogNoticeControl.btnOnlineAccount");
+            Assert.Equal(("Online", 1, "tester", 1), (Scenes.Current, player.islogin, player.userid, P("sdk_typeuser")));
             using var http = new HttpClient(new HttpClientHandler { UseProxy = false });
             Assert.Contains("\"displayname\":\"Tester\"", await http.GetStringAsync("http://127.0.0.1:7982/galaxy/login?username=tester"));
             const string update = "/galaxy/updateplayer?username=tester&displayname=Tester";
