@@ -106,7 +106,7 @@ public class BoxController : MonoBehaviour
     private void OnDisable()
     {
         MenuEventListener.instance.btnBox.SetActive(true);
-        // Saves the remaining cooldown and the time of day on close, so the countdown can continue
+        // Saves the remaining cooldown and the time on close, so the countdown can continue
         // on the next open.
         SetTimeWhenCloseBox(0);
         SetTimeWhenCloseBox(1);
@@ -269,12 +269,12 @@ public class BoxController : MonoBehaviour
 
         int typeReward = 0;
 
-        // The roll is an integer from 0 to 100 inclusive, and each bucket includes its upper
-        // bound. With totals 50, 80 and 100, a roll of 0–50 picks the first type, 51–80 the second
-        // and 81–100 the third. The first bucket therefore covers one more value than its weight.
+        // The roll is an integer from 1 to 100 inclusive, and each bucket includes its upper
+        // bound. With totals 50, 80 and 100, a roll of 1–50 picks the first type, 51–80 the second
+        // and 81–100 the third, so each bucket covers as many values as its weight.
         // Any roll above the second-to-last total falls to the last type, so weights that add up
         // to less than 100 leave the excess to it.
-        int rateRandom = Random.Range(0, 101);
+        int rateRandom = Random.Range(1, 101);
 
         // The branches cover 1 to 12 non-zero slots. If every weight is 0, typeReward stays 0.
         switch (listTypeCard.Count)
@@ -743,8 +743,9 @@ public class BoxController : MonoBehaviour
 
     private void CheckActiveFree(int typeBox)
     {
-        // This is the second of the day only, from 0 to 86399, so the stored values carry no date.
-        TimeSpan timeSpan = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+        // Seconds since 2000-01-01, so the stored times keep their date and the gap stays right
+        // across midnight.
+        TimeSpan timeSpan = DateTime.Now - new DateTime(2000, 1, 1);
 
         double totalSeconds = timeSpan.TotalSeconds;
 
@@ -807,11 +808,11 @@ public class BoxController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only boxes on cooldown save the remaining seconds and the current second of the day.
+    /// Only boxes on cooldown save the remaining seconds and the current time in seconds.
     /// </summary>
     private void SetTimeWhenCloseBox(int typeBox)
     {
-        TimeSpan timeSpan = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+        TimeSpan timeSpan = DateTime.Now - new DateTime(2000, 1, 1);
 
         double totalSeconds = timeSpan.TotalSeconds;
 

@@ -191,7 +191,7 @@ public class DailyBonusOffer : MonoBehaviour {
 	public void ShowConfirmDialog()
 	{
 		gameObject.SetActive(false);
-		StartCoroutine(WaitClose());
+		MenuEventListener.instance.StartCoroutine(WaitClose());
 	}
 	//-----------------------------------------------------
 	private IEnumerator AutoCloseConfirmDialog()

@@ -1587,6 +1587,12 @@ public class MenuEventListener : MonoBehaviour
 
     void Update()
     {
+        // The second back press counts only within 5 seconds of the first.
+        if (!_isFirstExit && (_intervalExitTime += Time.deltaTime) > 5f)
+        {
+            _isFirstExit = true;
+            _intervalExitTime = 0f;
+        }
     }
 
     public void UpdateText()

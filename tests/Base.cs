@@ -11,7 +11,7 @@ public abstract class Base
     protected static int P(string key) => PlayerPrefs.GetInt(key);
     protected static bool On(GameObject g) => g.activeInHierarchy;
     protected static bool On(Component c) => c.gameObject.activeInHierarchy;
-    protected static int Now => (int)DateTime.Now.TimeOfDay.TotalSeconds;
+    protected static int Now => (int)(DateTime.Now - new DateTime(2000, 1, 1)).TotalSeconds;
 
     protected static void Clean(params object[] prefs)
     {

@@ -32,6 +32,10 @@ public class PopupTests : Base
         PlayerPrefs.SetInt("TimeCommonCurrent", P("TimeCommonCurrent") - 14400);
         R("call MenuEventListener.ClickBox");
         Assert.True(On(Box.txtOpenCommon) && !On(Box.txtTime[0]) && Constants.GetOpenCommonFree() == 0);
+        // Closed 23 hours ago, at a later time of day, with one hour left: free again.
+        Menu("OpenCommonFree", 1, "TimeCommonActiving", 3600, "TimeCommonCurrent", Now - 23 * 3600);
+        R("call MenuEventListener.ClickBox");
+        Assert.True(On(Box.txtOpenCommon) && Constants.GetOpenCommonFree() == 0);
     }
 
     [Theory, InlineData(0), InlineData(1)]
@@ -43,14 +47,14 @@ public class PopupTests : Base
         var data = LoadJson.instance.boxData.boxList[box];
         string button = "tap BoxController." + (box == 0 ? "btnGetCommon" : "btnGetRare");
         var hit = new HashSet<int>();
-        var bounds = new List<int> { 0 };
+        var bounds = new List<int> { 1 };
         int c = 0;
         foreach (int w in data.rewardList.Where(w => w > 0)) bounds.AddRange(new[] { c += w, c + 1 });
         foreach (int target in bounds.Where(r => r <= 100))
         {
-            int seed = Enumerable.Range(0, 100000).First(n => new System.Random(n).Next(0, 101) == target);
+            int seed = Enumerable.Range(0, 100000).First(n => new System.Random(n).Next(1, 101) == target);
             var rng = new System.Random(seed);
-            int roll = rng.Next(0, 101), sum = 0, type = -1;
+            int roll = rng.Next(1, 101), sum = 0, type = -1;
             for (int i = 0; i < 12; i++)
                 if (data.rewardList[i] > 0 && (type < 0 || roll > sum))
                 {
@@ -167,7 +171,8 @@ public class PopupTests : Base
         var offer = OpenOffer();
         Assert.Equal(("全部飞机", "¥68"), (offer.txtTilePack.text, offer.txtPricePack.text));
         int[] t = offer.txtTime.text.Split(':').Select(int.Parse).ToArray();
-        Assert.InRange(t[0] * 3600 + t[1] * 60 + t[2], 86400 - Now - 5, 86400 - Now + 1);
+        int left = 86400 - (int)DateTime.Now.TimeOfDay.TotalSeconds;
+        Assert.InRange(t[0] * 3600 + t[1] * 60 + t[2], left - 5, left + 1);
         Assert.Contains("购买失败", R("call DailyBonusOffer.BuyPackage"));
         Assert.Equal((0, 0), (P("Check purchase unlock all"), Constants.GetLockPlane(5)));
         try
