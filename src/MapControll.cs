@@ -29,7 +29,7 @@ public class MapControll: MonoBehaviour {
 		instance = this;
 		// The real level is kept for Start, which uses it to pick the wave setup and data file;
 		// levelTemp only drives scenery.
-		level = (int)Constants.currentLevel;
+		level = Constants.currentLevel;
 
 		int levelTemp = level;
 
@@ -115,9 +115,9 @@ public class MapControll: MonoBehaviour {
 		LoadJson.instance.LoadJsonDataEnemy();
 		// Online takes precedence over endless: when both flags are set, the map type from
 		// OnlineManager decides the setup.
-		if((int)Constants.isEnless == 1 || (int)Constants.isplayonline == 1)
+		if(Constants.isEnless == 1 || Constants.isplayonline == 1)
 		{
-		   if((int)Constants.isplayonline == 0)
+		   if(Constants.isplayonline == 0)
 		   {
 			waveManager.SetActive(true);
 			pathList.SetActive(true);

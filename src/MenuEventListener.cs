@@ -866,7 +866,7 @@ public class MenuEventListener : MonoBehaviour
         CheckLockPlane(Constants.currentPlane.Value);
         IndexPlane.instance.SetInfoIndex();
         NamePlane.SetActive(false);
-        CheckSpaceShip((int)Constants.currentPlane);
+        CheckSpaceShip(Constants.currentPlane);
         CheckItemContent();
         NamePlane.SetActive(true);
     }
@@ -958,19 +958,19 @@ public class MenuEventListener : MonoBehaviour
     {
         Constants.isplayonline.Value = 0;
 
-        if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 1)
+        if (Constants.GetLockPlane(Constants.currentPlane - 1) == 1)
         {
             if (!SocialController.instance.uiLevelOffer.panelLeveOffer.activeInHierarchy)
             {
 
-                if ((int)Constants.energyToPlay >= 0)
+                if (Constants.energyToPlay >= 0)
                 {
                     UpdateText();
                     Constants.SaveEnergy();
                     Constants.isEnless.Value = 1;
                     Constants.isplayonline.Value = 0;
 
-                    int level = Constants.GetLevelPlane((int)Constants.currentPlane - 1);
+                    int level = Constants.GetLevelPlane(Constants.currentPlane - 1);
                     Constants.attackPlane.Value = LoadJsonUpgrade.instance.GetAttackPlaneByLevel(level);
                     Constants.defendPlane.Value = LoadJsonUpgrade.instance.GetDefendPlaneByLevel(level);
                     Constants.energyPlane.Value = LoadJsonUpgrade.instance.GetEnergyPlaneByLevel(level);
@@ -979,7 +979,7 @@ public class MenuEventListener : MonoBehaviour
 
                     Constants.currentLevel.Value = levelStart;
 
-                    Constants.levelLose = (int)Constants.currentLevel;
+                    Constants.levelLose = Constants.currentLevel;
 
                     LoadJsonQuest.instance.LoadJsonDataQuest("QuestLevel" + levelStart.ToString());
 
@@ -1011,7 +1011,7 @@ public class MenuEventListener : MonoBehaviour
                 TutorialController.instance.CheckTutorialLevel4();
             }
 
-            int level = Constants.GetLevelPlane((int)Constants.currentPlane - 1);
+            int level = Constants.GetLevelPlane(Constants.currentPlane - 1);
             Constants.attackPlane.Value = LoadJsonUpgrade.instance.GetAttackPlaneByLevel(level);
             Constants.defendPlane.Value = LoadJsonUpgrade.instance.GetDefendPlaneByLevel(level);
             Constants.energyPlane.Value = LoadJsonUpgrade.instance.GetEnergyPlaneByLevel(level);
@@ -1040,10 +1040,10 @@ public class MenuEventListener : MonoBehaviour
 
     public void BuyPlanegemsClick()
     {
-        if (Constants.GetCrystal() >= LoadJsonUpgrade.instance.cost_gems[(int)Constants.currentPlane - 1])
+        if (Constants.GetCrystal() >= LoadJsonUpgrade.instance.cost_gems[Constants.currentPlane - 1])
         {
-            Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
-            Constants.AddCrystal(-(int)LoadJsonUpgrade.instance.cost_gems[(int)Constants.currentPlane - 1]);
+            Constants.SetLockPlane(Constants.currentPlane - 1, 1);
+            Constants.AddCrystal(-LoadJsonUpgrade.instance.cost_gems[Constants.currentPlane - 1]);
             Constants.SaveCrystal();
             UpdateText();
             CheckActive();
@@ -1062,13 +1062,13 @@ public class MenuEventListener : MonoBehaviour
 
     public void BuyPlaneClick()
     {
-        if (LoadJsonUpgrade.instance.detail[(int)Constants.currentPlane - 1] == "iap")
+        if (LoadJsonUpgrade.instance.detail[Constants.currentPlane - 1] == "iap")
         {
-            if ((int)Constants.currentPlane == 11)
+            if (Constants.currentPlane == 11)
             {
-                Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
+                Constants.SetLockPlane(Constants.currentPlane - 1, 1);
                 int cardRemain = 0;
-                Constants.SetCardCollectPlane((int)Constants.currentPlane - 1, cardRemain);
+                Constants.SetCardCollectPlane(Constants.currentPlane - 1, cardRemain);
                 CheckActive();
                 DialogSocial.instance.ShowDialog("成功解锁航天器！");
                 if (panelUpgradeRank.activeInHierarchy)
@@ -1080,12 +1080,12 @@ public class MenuEventListener : MonoBehaviour
         }
         else
         {
-            if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)))
+            if (Constants.GetCardCollectPlane(Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)))
             {
 
-                Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
-                int cardRemain = Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) - LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1));
-                Constants.SetCardCollectPlane((int)Constants.currentPlane - 1, cardRemain);
+                Constants.SetLockPlane(Constants.currentPlane - 1, 1);
+                int cardRemain = Constants.GetCardCollectPlane(Constants.currentPlane - 1) - LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1));
+                Constants.SetCardCollectPlane(Constants.currentPlane - 1, cardRemain);
                 CheckActive();
                 DialogSocial.instance.ShowDialog("成功解锁航天器！");
                 if (panelUpgradeRank.activeInHierarchy)
@@ -1111,21 +1111,21 @@ public class MenuEventListener : MonoBehaviour
     public void YesBuy()
     {
 
-        Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
+        Constants.SetLockPlane(Constants.currentPlane - 1, 1);
         popupBuyPlane.SetActive(false);
         Constants.GetStar();
-        if (LoadJsonUpgrade.instance.detail[(int)Constants.currentPlane - 1] == "gold")
+        if (LoadJsonUpgrade.instance.detail[Constants.currentPlane - 1] == "gold")
         {
-            Constants.AddCoin(-(int)LoadJsonUpgrade.instance.cost[(int)Constants.currentPlane - 1]);
+            Constants.AddCoin(-LoadJsonUpgrade.instance.cost[Constants.currentPlane - 1]);
             Constants.SaveCoin();
         }
-        else if (LoadJsonUpgrade.instance.detail[(int)Constants.currentPlane - 1] == "crystal")
+        else if (LoadJsonUpgrade.instance.detail[Constants.currentPlane - 1] == "crystal")
         {
-            Constants.AddCrystal(-(int)LoadJsonUpgrade.instance.cost[(int)Constants.currentPlane - 1]);
+            Constants.AddCrystal(-LoadJsonUpgrade.instance.cost[Constants.currentPlane - 1]);
             Constants.SaveCrystal();
         }
         UpdateText();
-        CheckLockPlane((int)Constants.currentPlane);
+        CheckLockPlane(Constants.currentPlane);
         DialogSocial.instance.ShowDialog("成功解锁宇宙飞船！");
         if (Constants.GetAchievementProcess(7) == 0)
         {
@@ -1163,8 +1163,8 @@ public class MenuEventListener : MonoBehaviour
         {
             if (Constants.currentPlane.Value != 6)
             {
-                Constants.SetLockPlane((int)Constants.currentPlane - 1, 1);
-                CheckLockPlane((int)Constants.currentPlane);
+                Constants.SetLockPlane(Constants.currentPlane - 1, 1);
+                CheckLockPlane(Constants.currentPlane);
                 popupNotiLock.SetActive(true);
                 txtNotiLock.text = "UNLOCK SUCCESSFUL !";
                 txtNotiLock.color = colorNotiLock1;
@@ -1478,7 +1478,7 @@ public class MenuEventListener : MonoBehaviour
                 itemShop.gameObject.SetActive(true);
                 itemCanvas.SetActive(false);
                 isShopClick = false;
-                CheckLockPlane((int)Constants.currentPlane);
+                CheckLockPlane(Constants.currentPlane);
                 if (PopupManager.instance.isHideUpgradeItem)
                 {
                     canvasInfo.SetActive(true);
@@ -1506,7 +1506,7 @@ public class MenuEventListener : MonoBehaviour
     {
         if (!SocialController.instance.uiLevelOffer.panelLeveOffer.activeInHierarchy)
         {
-            if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 1 || Constants.currentPlane.Value == 1)
+            if (Constants.GetLockPlane(Constants.currentPlane - 1) == 1 || Constants.currentPlane.Value == 1)
             {
                 if (Constants.GetNamePlaneUpgrade() == string.Empty || Constants.GetNamePlaneUpgrade() == txtNamePlane.text)
                 {
@@ -1535,33 +1535,33 @@ public class MenuEventListener : MonoBehaviour
     public void CheckItemContent()
     {
         Constants.isShowAnim = true;
-        txtNamePlane.text = String.Format("{0} 等级.{1}", LoadJsonUpgrade.instance.namePlane[Constants.currentPlane.Value - 1], Constants.GetLevelPlane((int)Constants.currentPlane - 1));
+        txtNamePlane.text = String.Format("{0} 等级.{1}", LoadJsonUpgrade.instance.namePlane[Constants.currentPlane.Value - 1], Constants.GetLevelPlane(Constants.currentPlane - 1));
         DisableListRank();
-        if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 0)
+        if (Constants.GetLockPlane(Constants.currentPlane - 1) == 0)
         {
             txtTier.text = "锁定";
-            if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)))
+            if (Constants.GetCardCollectPlane(Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)))
             {
-                txtCardRequire.text = String.Format("{0}/{1}", Constants.GetCardCollectPlane((int)Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)));
+                txtCardRequire.text = String.Format("{0}/{1}", Constants.GetCardCollectPlane(Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)));
             }
             else
             {
-                txtCardRequire.text = String.Format("<color=red>{0}</color>/{1}", Constants.GetCardCollectPlane((int)Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)));
+                txtCardRequire.text = String.Format("<color=red>{0}</color>/{1}", Constants.GetCardCollectPlane(Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1)));
             }
         }
         else
         {
-            listRank[Constants.GetLevelRankPlane((int)Constants.currentPlane - 1)].SetActive(true);
-            if (Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) < 4)
+            listRank[Constants.GetLevelRankPlane(Constants.currentPlane - 1)].SetActive(true);
+            if (Constants.GetLevelRankPlane(Constants.currentPlane - 1) < 4)
             {
                 txtTier.text = "下一等级";
-                if (Constants.GetCardCollectPlane((int)Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1))
+                if (Constants.GetCardCollectPlane(Constants.currentPlane - 1) >= LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1))
                 {
-                    txtCardRequire.text = String.Format("{0}/{1}", Constants.GetCardCollectPlane((int)Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1));
+                    txtCardRequire.text = String.Format("{0}/{1}", Constants.GetCardCollectPlane(Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1));
                 }
                 else
                 {
-                    txtCardRequire.text = String.Format("<color=red>{0}</color>/{1}", Constants.GetCardCollectPlane((int)Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane((int)Constants.currentPlane - 1) + 1));
+                    txtCardRequire.text = String.Format("<color=red>{0}</color>/{1}", Constants.GetCardCollectPlane(Constants.currentPlane - 1), LoadJsonUpgrade.instance.GetCardRequireByPlane(Constants.GetLevelRankPlane(Constants.currentPlane - 1) + 1));
                 }
             }
             else
@@ -1570,7 +1570,7 @@ public class MenuEventListener : MonoBehaviour
             }
         }
 
-        imgCard.sprite = listSpriteCard[(int)Constants.currentPlane - 1];
+        imgCard.sprite = listSpriteCard[Constants.currentPlane - 1];
     }
 
     void DisableListRank()
@@ -1839,7 +1839,7 @@ public class MenuEventListener : MonoBehaviour
 
     void onClickOnline()
     {
-        if (Constants.GetLockPlane((int)Constants.currentPlane - 1) == 1)
+        if (Constants.GetLockPlane(Constants.currentPlane - 1) == 1)
         {
             if (!SocialController.instance.uiLevelOffer.panelLeveOffer.activeInHierarchy)
             {
