@@ -222,14 +222,12 @@ public class DailyBonusOffer : MonoBehaviour {
 	}
 	//-------------------------------------------------------
 	float MathTimeDailyOffer(){
-		DateTime numberSeconds = DateTime.Now;
+		DateTime now = DateTime.Now;
 
 		// Example: at 18:30:00, 66600 s have passed, so 86400 - 66600 = 19800 is returned.
-		DateTime dt30 = new DateTime (numberSeconds.Year, numberSeconds.Month, numberSeconds.Day, 0, 0, 0);
-		long l30 = numberSeconds.Ticks - dt30.Ticks;
-		TimeSpan ts30 = new TimeSpan (l30);
-		float secondsold30 = (float)ts30.TotalSeconds;
-		return 86400 - secondsold30;
+		DateTime midnight = new DateTime (now.Year, now.Month, now.Day, 0, 0, 0);
+		float secondsSinceMidnight = (float)(now - midnight).TotalSeconds;
+		return 86400 - secondsSinceMidnight;
 	}
 	//-------------------------------------------------------
 	void ShowTimeDailyOffer(){
