@@ -16,7 +16,7 @@ public class BannerShow : MonoBehaviour
     {
         if(btnBuyEnegry != null)
         {
-            BuyEnergy();
+            CheckStageImageButton();
         }
         
     }
@@ -28,28 +28,28 @@ public class BannerShow : MonoBehaviour
         {
         }
     }
-    private void BuyEnergy()
+    private void CheckStageImageButton()
     {
         // The price rises with purchases made: 0–1 costs 10, 2–5 costs 20, 6–9 costs 40, and 10 or
         // more costs 60.
         int numberBuy = PlayerPrefs.GetInt("NumberBuyEnergy");
         if(numberBuy < 2)
         {
-            CheckBuyEnergy(10);
+            CheckStageEnergy(10);
         }else if(numberBuy < 6)
         {
-            CheckBuyEnergy(20);
+            CheckStageEnergy(20);
         }else if(numberBuy < 10)
         {
-            CheckBuyEnergy(40);
+            CheckStageEnergy(40);
         }
         else
         {
-            CheckBuyEnergy(60);
+            CheckStageEnergy(60);
         }
     }
 
-    private void CheckBuyEnergy(int price)
+    private void CheckStageEnergy(int price)
     {
         if(Constants.lastCrystal.Value >= price)
         {
