@@ -137,7 +137,7 @@ public class MenuEventListener : MonoBehaviour
     private bool isUpgradeOpen;
 
 
-    private global::System.Globalization.CultureInfo cultures;
+    private System.Globalization.CultureInfo cultures;
 
     public Image imgUpgrade;
 
@@ -298,7 +298,7 @@ public class MenuEventListener : MonoBehaviour
         }
         
         
-        cultures = global::System.Globalization.CultureInfo.CreateSpecificCulture("el-GR");
+        cultures = System.Globalization.CultureInfo.CreateSpecificCulture("el-GR");
         slideCanvas.SetActive(true);
         instance = this;
         fight.onClick.AddListener(() =>
@@ -531,7 +531,7 @@ public class MenuEventListener : MonoBehaviour
         }
     }
 
-    IEnumerator WaitReceiveEnergy()
+    IEnumerator WaitReceiveCard()
     {
         yield return new WaitForSeconds(2.0f);
         if (System.DateTime.Now.Hour >= 7 && System.DateTime.Now.Hour < 11 &&
@@ -619,7 +619,7 @@ public class MenuEventListener : MonoBehaviour
             }
         }
 
-        StartCoroutine(WaitReceiveEnergy());
+        StartCoroutine(WaitReceiveCard());
 
         if (Constants.GetTotalHighScore() > SocialController.instance.GetBestScoreReal())
         {
@@ -731,8 +731,7 @@ public class MenuEventListener : MonoBehaviour
 
     private bool TryToshowAds(int firstChoice, int secondChoice, int thirdChoice)
     {
-        bool adsShowResult = true; 
-        return adsShowResult;
+        return true;
     }
 
     public void CheckNotifiAchievement()
