@@ -86,15 +86,15 @@ public class AutoPickRow : MonoBehaviour
 			// rows from the view height. The first row that overflows the view sets the snap
 			// target one row below it. For example, with a view of 250 and rows of 100, three rows
 			// use up 300, so the snap lands on the row after the one that went past zero.
-			float temp = sizeOfView;
+			float heightLeft = sizeOfView;
 			for (int i = itemOnContent.Length - 1; i >= 0; i--)
 			{
 				if (itemOnContent[i].gameObject.activeInHierarchy)
 				{
-					temp -= itemOnContent[i].rect.height;
+					heightLeft -= itemOnContent[i].rect.height;
 				}
 				
-				if (temp < 0)
+				if (heightLeft < 0)
 				{
 					PickItem(i + 1);
 					return;

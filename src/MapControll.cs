@@ -35,10 +35,10 @@ public class MapControll: MonoBehaviour {
 
 		if(Constants.isEnless.Value == 1 || Constants.isplayonline.Value ==1)
 		{
-			System.Random seed = new System.Random(); 
+			System.Random random = new System.Random(); 
 			// Result is always in 9..57, so endless and online play never get the meadow themes of
 			// levels 1-8, and the sea theme can only come from 54..57.
-			levelTemp = seed.Next()% 49 +  9;	
+			levelTemp = random.Next()% 49 +  9;	
 		
 			
 		}

@@ -1893,19 +1893,19 @@ public class MenuEventListener : MonoBehaviour
 
     IEnumerator loginmys()
     {
-        int typetemp;
+        int typelogin;
         if (ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.typeuser == 1)
         {
-            typetemp = 0;
+            typelogin = 0;
         }
         else
         {
-            typetemp = 1;
+            typelogin = 1;
         }
         string uid = ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.userid;
         string dis = ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.disname;
         dis = UnityEngine.WWW.EscapeURL(dis);
-        string url = string.Format("http://game-server.example:7982/galaxy/login?username={0}&displayname={1}&password=&typelogin={2}", uid, dis, typetemp);
+        string url = string.Format("http://game-server.example:7982/galaxy/login?username={0}&displayname={1}&password=&typelogin={2}", uid, dis, typelogin);
         using (UnityEngine.WWW www = new UnityEngine.WWW(url))
         {
             yield return www;
@@ -1913,22 +1913,22 @@ public class MenuEventListener : MonoBehaviour
             {
                 string reply = www.text;
 
-                LoginReModel j = JsonConvert.DeserializeObject<LoginReModel>(reply);
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.userid = j.username;
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.disname = j.displayname;
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.money = j.money;
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.win = j.win;
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.lose = j.lose;
-                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.level = j.lelvel;
+                LoginReModel login = JsonConvert.DeserializeObject<LoginReModel>(reply);
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.userid = login.username;
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.disname = login.displayname;
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.money = login.money;
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.win = login.win;
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.lose = login.lose;
+                ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.level = login.lelvel;
                 ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.islogin = 1;
                 ALLATRO.Sdk.Services.PlayerData.PlayerDataManager.Instance.mPlayer.savedata();
                 if (Constants.GetCrystal() == 0)
                 {
-                    Constants.AddCrystal(j.crystal);
+                    Constants.AddCrystal(login.crystal);
                     Constants.SaveCrystal();
                 }
                 if(Constants.GetGold() == 0) { 
-                    Constants.AddCoin(j.coin);
+                    Constants.AddCoin(login.coin);
                     Constants.SaveCoin();
                 }
                 StartCoroutine(OnlineManager.getInstance().updatePlayer());
